@@ -1,0 +1,280 @@
+using RenvoVan.Models.InteractiveBoard;
+using DordaVel.Properties;
+using DordaVel.Ui;
+using DordaVel.WebServerEngine.Models;
+using Microsoft.AspNetCore.SignalR.Client;
+using System;
+using System.Threading.Tasks;
+using WPC;
+
+namespace DordaVel.WebClientEngine
+{
+    public class SignalRCoreClient
+    {
+        private HubConnection SignalRHubConnection;
+
+
+        public SignalRCoreClient()
+        {
+            CreateClient();
+            RegisterMethodes();
+        }
+
+        private void CreateClient()
+        {
+            var Url = string.Format(Settings.Default.SignalRUrl, Settings.Default.ServerAddress, Settings.Default.ServerPort);
+            SignalRHubConnection = new HubConnectionBuilder().WithUrl(Url, Settings.Default.SignalRHttpTransportType).Build();
+        }
+
+        public bool Connected => SignalRHubConnection.State == HubConnectionState.Connected;
+
+        public event EventHandler DisconnectedEvent;
+
+        public void Connect()
+        {
+            if (SignalRHubConnection.State == HubConnectionState.Disconnected)
+            {
+                RegisterEvents();
+
+                try
+                {
+                    SignalRHubConnection.StartAsync().Wait();
+                }
+                catch (Exception ex)
+                {
+                    UnRegisterEvents();
+                    throw ex;
+                }
+            }
+        }
+
+        public async Task ConnectAsync()
+        {
+            if (SignalRHubConnection.State == HubConnectionState.Disconnected)
+            {
+                RegisterEvents();
+
+                try
+                {
+                    await SignalRHubConnection.StartAsync();
+                    await ConnectionRegister();
+                }
+                catch (Exception ex)
+                {
+                    UnRegisterEvents();
+                    try
+                    {
+                        Disconnect();
+                    }
+                    catch { }
+                    throw ex;
+                }
+            }
+        }
+
+        public async void Disconnect()
+        {
+            if (SignalRHubConnection.State == HubConnectionState.Connected)
+            {
+                UnRegisterEvents();
+
+                if (Settings.Default.SignalRHttpTransportType == Microsoft.AspNetCore.Http.Connections.HttpTransportType.LongPolling)
+                    try
+                    {
+                        await SendTerminatingSignal();
+                    }
+                    catch { }
+
+                try
+                {
+                    await SignalRHubConnection.StopAsync();
+                }
+                catch { }
+            } 
+        }
+
+        private async Task ConnectionRegister()
+        {
+            var Reguest = new SignalRRequest
+            {
+                RequestId = Guid.NewGuid(),
+                Request = RequestType.ConnectionRegister,
+                AlriniaCode = Settings.Default.AlriniaCode,
+                SenderId = Settings.Default.GuidPrivate,
+                Parameters = UiControl.GetLockStatus()
+            };
+
+            await SendRequestAsync(Reguest);
+        }
+
+        public async Task UpdateLockStatus(bool LockStatus)
+        {
+            if (Connected)
+            {
+                var Reguest = new SignalRRequest
+                {
+                    RequestId = Guid.NewGuid(),
+                    Request = RequestType.UpdateLockStatus,
+                    AlriniaCode = Settings.Default.AlriniaCode,
+                    SenderId = Settings.Default.GuidPrivate,
+                    Parameters = LockStatus
+                };
+
+                await SendRequestAsync(Reguest);
+            }
+        }
+
+        public async Task SendTerminatingSignal()
+        {
+            var Reguest = new SignalRRequest
+            {
+                RequestId = Guid.NewGuid(),
+                Request = RequestType.TerminatingConnection,
+                AlriniaCode = Settings.Default.AlriniaCode,
+                SenderId = Settings.Default.GuidPrivate,
+                Parameters = null
+            };
+
+            await SendRequestAsync(Reguest);
+        }
+
+        private void RegisterEvents()
+        {
+            SignalRHubConnection.Closed += SignalRHubConnection_ClosedAsync;
+        }
+
+        private void UnRegisterEvents()
+        {
+            SignalRHubConnection.Closed -= SignalRHubConnection_ClosedAsync;
+        }
+
+        private async Task SignalRHubConnection_ClosedAsync(Exception arg)
+        {
+            await Task.Run(OnDisconnected);
+        }
+
+        private void OnDisconnected()
+        {
+            DisconnectedEvent?.Invoke(this, null);
+        }
+
+
+
+        private void RegisterMethodes()
+        {
+            SignalRHubConnection.On<SignalRRequest>(Settings.Default.SignalRListenMethode, CommandController);
+        }
+
+
+        private async void CommandController(SignalRRequest Request)
+        {
+            if ((Request?.TargetId == Settings.Default.GuidPrivate || Request?.TargetId == Settings.Default.GuidCommon)
+                && (Request.AlriniaCode == Settings.Default.AlriniaCode || Request.AlriniaCode == long.MaxValue)
+                )
+            {
+                var Response = new SignalRResponse();
+                Response.SenderId = Settings.Default.GuidPrivate;
+                Response.RequestId = Request.RequestId;
+
+                try
+                {
+                    #region Request
+
+                    switch (Request.Request)
+                    {
+                        case RequestType.GetLockStatus:
+                            Response.Message = UiControl.GetLockStatus().ToString();
+                            break;
+                        case RequestType.Lock:
+                            UiControl.LockScreen();
+                            break;
+                        case RequestType.Unlock:
+                            UiControl.UnlockScreen();
+                            break;
+                        case RequestType.ExitApplication:
+                            UiControl.ExitApplication();
+                            break;
+                        case RequestType.OpenMebwebClass:
+                            {
+                                var Url = (string)(Request?.Parameters ?? "");
+
+                                if (!string.IsNullOrEmpty(Url))
+                                    UiControl.NavigateWebPage(Url);
+                                else
+                                    throw new Exception("NavigateWebPage parameter cannot be null");
+                            }
+                            break;
+                        case RequestType.LockDevice:
+                            new WindowsPowerControl().Lock();
+                            break;
+                        case RequestType.LogoffDevice:
+                            new WindowsPowerControl().LogOff();
+                            break;
+                        case RequestType.ShutdownDevice:
+                            new WindowsPowerControl().Shutdown();
+                            break;
+                        case RequestType.RebootDevice:
+                            new WindowsPowerControl().Restart();
+                            break;
+                        case RequestType.HibernateDevice:
+                            {
+                                var Powerclass = new WindowsPowerControl();
+                                if (Powerclass.HibernateSupported)
+                                {
+                                    Powerclass.Hibernate();
+                                }
+                            }
+                            break;
+                        case RequestType.SleepDevice:
+                            {
+                                var Powerclass = new WindowsPowerControl();
+                                if (Powerclass.SleepSupported)
+                                {
+                                    Powerclass.Sleep();
+                                }
+                            }
+                            break;
+                        case RequestType.SetLockPageRefreshTimerEnabled:
+                            UiControl.SetLockPageRefreshTimerEnabled((bool)Request?.Parameters);
+                            break;
+                        case RequestType.RefreshLockPage:
+                            UiControl.RefreshLockPage();
+                            break;
+                        default:
+                            break;
+                    }
+                    #endregion
+                }
+                catch (Exception ex)
+                {
+                    Response.RequestSuccessful = false;
+                    Response.Message = ex.Message;
+
+                    try
+                    {
+                        await ResponseMessageAsync(Response);
+                    }
+                    catch { }
+
+                    return;
+                }
+
+                if (Request.TargetId == Settings.Default.GuidPrivate)
+                {
+                    Response.RequestSuccessful = true;
+                    await ResponseMessageAsync(Response);
+                }
+            }
+        }
+
+        private async Task ResponseMessageAsync(SignalRResponse Response)
+        {
+            await SignalRHubConnection.InvokeAsync(Settings.Default.SignalRResponseMethode, Response);
+        }
+
+        private async Task SendRequestAsync(SignalRRequest Request)
+        {
+            await SignalRHubConnection.InvokeAsync(Settings.Default.SignalRServerRequestMethode, Request);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Copies the items of a List into a new ListEquatable in their order; for a List argument the
+ * compiler picks this overload over the IEnumerable one.
+ */
+using RenvoVan.Models.HddSynchronization;
+// ReSharper disable once CheckNamespace
+namespace System.Collections.Generic
+{
+    public static class ListExtension
+    {
+        public static ListEquatable<T> ToListEquatable<T>(this List<T> ThisItem) where T: HddResultXmlAttributeBase
+        {
+            var le = new ListEquatable<T>();
+            le.AddRange(ThisItem);
+            return le;
+        }
+    }
+}
