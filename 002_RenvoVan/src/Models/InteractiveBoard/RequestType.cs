@@ -21,7 +21,8 @@ namespace RenvoVan.Models.InteractiveBoard
         SignalRConnectionRegister = 12,
         LockPageRefreshEnabled = 13,
         LockPageRefresh = 14,
-        ClientTerminating = 15
+        ClientTerminating = 15,
+        GetLockStatus = 16
     }
 
     public enum Result
