@@ -3,6 +3,7 @@ using DordaVel.Properties;
 using DordaVel.Ui;
 using DordaVel.WebServerEngine.Models;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Threading.Tasks;
 using WPC;
@@ -23,7 +24,7 @@ namespace DordaVel.WebClientEngine
         private void CreateClient()
         {
             var Url = string.Format(Settings.Default.SignalRUrl, Settings.Default.ServerAddress, Settings.Default.ServerPort);
-            SignalRHubConnection = new HubConnectionBuilder().WithUrl(Url, Settings.Default.SignalRHttpTransportType).Build();
+            SignalRHubConnection = new HubConnectionBuilder().WithUrl(Url, Settings.Default.SignalRHttpTransportType).AddNewtonsoftJsonProtocol().Build();
         }
 
         public bool Connected => SignalRHubConnection.State == HubConnectionState.Connected;
@@ -98,8 +99,8 @@ namespace DordaVel.WebClientEngine
             var Reguest = new SignalRRequest
             {
                 RequestId = Guid.NewGuid(),
-                Request = RequestType.ConnectionRegister,
-                AlriniaCode = Settings.Default.AlriniaCode,
+                Request = RequestType.SignalRConnectionRegister,
+                MebCode = Settings.Default.MebCode,
                 SenderId = Settings.Default.GuidPrivate,
                 Parameters = UiControl.GetLockStatus()
             };
@@ -114,8 +115,8 @@ namespace DordaVel.WebClientEngine
                 var Reguest = new SignalRRequest
                 {
                     RequestId = Guid.NewGuid(),
-                    Request = RequestType.UpdateLockStatus,
-                    AlriniaCode = Settings.Default.AlriniaCode,
+                    Request = RequestType.LockStatusUpdate,
+                    MebCode = Settings.Default.MebCode,
                     SenderId = Settings.Default.GuidPrivate,
                     Parameters = LockStatus
                 };
@@ -129,8 +130,8 @@ namespace DordaVel.WebClientEngine
             var Reguest = new SignalRRequest
             {
                 RequestId = Guid.NewGuid(),
-                Request = RequestType.TerminatingConnection,
-                AlriniaCode = Settings.Default.AlriniaCode,
+                Request = RequestType.ClientTerminating,
+                MebCode = Settings.Default.MebCode,
                 SenderId = Settings.Default.GuidPrivate,
                 Parameters = null
             };
@@ -169,7 +170,7 @@ namespace DordaVel.WebClientEngine
         private async void CommandController(SignalRRequest Request)
         {
             if ((Request?.TargetId == Settings.Default.GuidPrivate || Request?.TargetId == Settings.Default.GuidCommon)
-                && (Request.AlriniaCode == Settings.Default.AlriniaCode || Request.AlriniaCode == long.MaxValue)
+                && (Request.MebCode == Settings.Default.MebCode || Request.MebCode == long.MaxValue)
                 )
             {
                 var Response = new SignalRResponse();
@@ -185,16 +186,16 @@ namespace DordaVel.WebClientEngine
                         case RequestType.GetLockStatus:
                             Response.Message = UiControl.GetLockStatus().ToString();
                             break;
-                        case RequestType.Lock:
+                        case RequestType.LockScreen:
                             UiControl.LockScreen();
                             break;
-                        case RequestType.Unlock:
+                        case RequestType.UnlockScreen:
                             UiControl.UnlockScreen();
                             break;
                         case RequestType.ExitApplication:
                             UiControl.ExitApplication();
                             break;
-                        case RequestType.OpenMebwebClass:
+                        case RequestType.NavigateWebPage:
                             {
                                 var Url = (string)(Request?.Parameters ?? "");
 
@@ -204,19 +205,19 @@ namespace DordaVel.WebClientEngine
                                     throw new Exception("NavigateWebPage parameter cannot be null");
                             }
                             break;
-                        case RequestType.LockDevice:
+                        case RequestType.Lock:
                             new WindowsPowerControl().Lock();
                             break;
-                        case RequestType.LogoffDevice:
+                        case RequestType.Logoff:
                             new WindowsPowerControl().LogOff();
                             break;
-                        case RequestType.ShutdownDevice:
+                        case RequestType.Shutdown:
                             new WindowsPowerControl().Shutdown();
                             break;
-                        case RequestType.RebootDevice:
+                        case RequestType.Restart:
                             new WindowsPowerControl().Restart();
                             break;
-                        case RequestType.HibernateDevice:
+                        case RequestType.Hibernate:
                             {
                                 var Powerclass = new WindowsPowerControl();
                                 if (Powerclass.HibernateSupported)
@@ -225,7 +226,7 @@ namespace DordaVel.WebClientEngine
                                 }
                             }
                             break;
-                        case RequestType.SleepDevice:
+                        case RequestType.Sleep:
                             {
                                 var Powerclass = new WindowsPowerControl();
                                 if (Powerclass.SleepSupported)
@@ -234,10 +235,10 @@ namespace DordaVel.WebClientEngine
                                 }
                             }
                             break;
-                        case RequestType.SetLockPageRefreshTimerEnabled:
+                        case RequestType.LockPageRefreshEnabled:
                             UiControl.SetLockPageRefreshTimerEnabled((bool)Request?.Parameters);
                             break;
-                        case RequestType.RefreshLockPage:
+                        case RequestType.LockPageRefresh:
                             UiControl.RefreshLockPage();
                             break;
                         default:

@@ -20,7 +20,7 @@ namespace DordaVel.WebServerEngine.Models
             BoardSettings.BranchPm = Properties.Settings.Default.BranchPm;
             BoardSettings.LocationPm = Properties.Settings.Default.LocationPm;
             BoardSettings.Description = Properties.Settings.Default.Description;
-            BoardSettings.AlriniaCode = Properties.Settings.Default.AlriniaCode;
+            BoardSettings.MebCode = Properties.Settings.Default.MebCode;
         }
 
         public static void SaveSettings(this BoardSetting BoardSettings)
@@ -39,7 +39,7 @@ namespace DordaVel.WebServerEngine.Models
             Properties.Settings.Default.BranchPm = BoardSettings.BranchPm;
             Properties.Settings.Default.LocationPm = BoardSettings.LocationPm;
             Properties.Settings.Default.Description = BoardSettings.Description;
-            Properties.Settings.Default.AlriniaCode = BoardSettings.AlriniaCode;
+            Properties.Settings.Default.MebCode = BoardSettings.MebCode;
 
             Properties.Settings.Default.Save();
         }
