@@ -194,7 +194,7 @@ namespace DordaVel.Services
             }
         }
 
-        private static string OnbellekYoluBelirle()
+        internal static string OnbellekYoluBelirle()
         {
             // The file lives in a fixed folder under the user's local application data, so every
             // run reads and writes the same copy.
