@@ -869,8 +869,9 @@ namespace DordaVel.Ui
 
             if (oturum == null)
             {
-                HataGoster(_yoklamaService.SonHata ?? "PIN doğrulanamadı.");
+                // PinTemizle hata etiketini gizlediği için mesaj ondan sonra gösterilir.
                 PinTemizle();
+                HataGoster(_yoklamaService.SonHata ?? "PIN doğrulanamadı.");
                 return;
             }
 

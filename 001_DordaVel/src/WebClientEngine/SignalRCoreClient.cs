@@ -141,6 +141,8 @@ namespace DordaVel.WebClientEngine
 
         private void RegisterEvents()
         {
+            // A connection that closed by itself still holds the handler; it is added only once.
+            SignalRHubConnection.Closed -= SignalRHubConnection_ClosedAsync;
             SignalRHubConnection.Closed += SignalRHubConnection_ClosedAsync;
         }
 
