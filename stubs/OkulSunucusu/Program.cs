@@ -61,7 +61,7 @@ app.MapGet("/api/board-schedule/{id}", (HttpRequest istek, string id) =>
             if (bitis.TotalDays >= 1) bitis = new TimeSpan(23, 59, 0);
             dersler.Add(new { Gun = gun, DersSirasi = sira, Baslangic = baslangic.ToString(@"hh\:mm"), Bitis = bitis.ToString(@"hh\:mm") });
         }
-    return Results.Ok(new { MebKodu = veri.Okul.MebKodu, SubeAdi = veri.TahtaBilgisi.SubeAdi, SunucuZamani = DateTimeOffset.Now, DersSaatleri = dersler, Ayarlar = veri.Ayarlar });
+    return Results.Ok(new { MebKodu = veri.Okul.MebKodu, SubeAdi = veri.Tahta.SubeAdi, SunucuZamani = DateTimeOffset.Now, DersSaatleri = dersler, Ayarlar = veri.Ayarlar });
 });
 
 app.MapPost("/api/yoklama/ders-baglami", (HttpRequest istek, DersBaglamiIstegi govde) =>
@@ -180,13 +180,10 @@ public class Kayitlar
     public List<object> Liste() { lock (_liste) return _liste.ToList(); }
 }
 
-public record Veri(string OrtakAnahtar, Okul Okul, JsonElement Tahta, Zil Zil, JsonElement Ayarlar, int OturumDakika,
-    List<Ogretmen> Ogretmenler, List<JsonElement> Durumlar, List<Sinif> Siniflar)
-{
-    public TahtaKaydi TahtaBilgisi => Tahta.Deserialize<TahtaKaydi>(new JsonSerializerOptions(JsonSerializerDefaults.Web));
-}
+public record Veri(string OrtakAnahtar, Okul Okul, TahtaKaydi Tahta, Zil Zil, JsonElement Ayarlar, int OturumDakika,
+    List<Ogretmen> Ogretmenler, List<JsonElement> Durumlar, List<Sinif> Siniflar);
 public record Okul(long MebKodu, Guid OkulID, Guid DersYiliID, int DonemID, string DatabaseName, int Did);
-public record TahtaKaydi(string SubeAdi);
+public record TahtaKaydi(string Aciklama, string Lokasyon, string SubeAdi, int SeviyeID);
 public record Zil(string IlkBaslangic, int DersDakika, int TeneffusDakika, int DersSayisi);
 public record Ogretmen(Guid KisiID, string AdSoyad, string Brans, string Pin);
 public record Sinif(Guid SinifID, string SinifKodu, List<SinifDersi> Dersler, List<JsonElement> Ogrenciler);
