@@ -231,7 +231,6 @@ namespace DordaVel.Tests
                             Assert.True(pencere.Visible);
                             Assert.Matches(@"^0[1-2]:\d\d$", pencere.lblKalan.Text);
                             string baslik = pencere.lblBaslik.Text;
-                            zamanlama.Ayarlar.GeriSayimAktif = false;
                             servis.Zamanlama.Ayarlar.GeriSayimAktif = false;
                             pencere.Guncelle();
                             Assert.False(pencere.Visible);
