@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -104,6 +105,16 @@ namespace DordaVel.Tests
         private static T Alan<T>(object nesne, string ad)
         {
             return (T)nesne.GetType().GetField(ad, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(nesne);
+        }
+
+        private static int EkranRengi(Point nokta)
+        {
+            using (var resim = new Bitmap(1, 1))
+            {
+                using (var g = Graphics.FromImage(resim))
+                    g.CopyFromScreen(nokta, Point.Empty, resim.Size);
+                return resim.GetPixel(0, 0).ToArgb();
+            }
         }
 
         [Fact]
@@ -238,11 +249,24 @@ namespace DordaVel.Tests
                         }
                     }));
                 }
+
+                // Programın kendi geri sayımı, ekran yeniden kilitlenince de kilit ekranının üstünde kalır.
+                UiControl.RefreshLockPage().Wait();
+                FormGeriSayim geriSayim = null;
+                Assert.True(Ortam.Bekle(() => (geriSayim = _tahta.Oku(() => Application.OpenForms.OfType<FormGeriSayim>().FirstOrDefault(f => f.Visible))) != null));
+                Point koseKilit = _tahta.Oku(() => new Point(4, _tahta.KilitEkrani.Height - 4)), koseSayim = _tahta.Oku(() => geriSayim.Location + new Size(4, 4));
+                int zemin = _tahta.KilitEkrani.BackColor.ToArgb();
+                UiControl.UnlockScreen();
+                Assert.True(Ortam.Bekle(() => EkranRengi(koseKilit) != zemin));
+                UiControl.LockScreen();
+                Assert.True(Ortam.Bekle(() => EkranRengi(koseKilit) == zemin));
+                Assert.True(Ortam.Bekle(() => EkranRengi(koseSayim) == geriSayim.BackColor.ToArgb(), 5));
             }
             finally
             {
                 Settings.Default.TahtaApiBaseUrl = Ortam.SunucuAdresi;
                 if (eski != null) File.WriteAllText(yol, eski);
+                UiControl.RefreshLockPage().Wait();
             }
         }
 

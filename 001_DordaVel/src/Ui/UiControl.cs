@@ -91,6 +91,9 @@ namespace DordaVel.Ui
             {
                 _kilitEkrani.Show();
                 _kilitEkrani.Activate();
+                // Etkinleşen kilit ekranı, görünen geri sayımın üstüne çıkmasın.
+                if (_geriSayim.Visible)
+                    _geriSayim.BringToFront();
             });
             KilitDurumunuBildir();
         }
