@@ -31,6 +31,7 @@ namespace RenvoVan.Ornek
             Yaz("Bloklar", eski.Programlar, p => "gün " + p.GunSirasi + ", saat " + p.DersSirasi);
             Yaz("Zamanlar", eski.Zamanlar, z => z.GunAdi + " " + z.DersSirasi + ". ders " + z.Baslangic + "-" + z.Bitis);
             Yaz("OgretmenMaasUcretleri", eski.OgretmenMaasUcretleri, m => "öğretmen " + m.OgretmenKodu + ", kod " + m.MaasUcretKodu);
+            Yaz("OgretmenNobetleri", eski.OgretmenNobetleri, n => "öğretmen " + n.OgrKod + ", gün " + n.NobetGun + ", " + n.NobetYeri);
             Console.WriteLine("Yeni: {0}, Değişen: {1}, Silinen: {2}", eski.NewFound, eski.UpdateFound, eski.DeletedFound);
             return 0;
         }

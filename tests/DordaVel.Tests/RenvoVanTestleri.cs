@@ -50,13 +50,20 @@ namespace DordaVel.Tests
             Assert.Equal(2, eski.Siniflar.Count);
             Assert.False(eski.Dersler.NewFound || eski.Dersler.UpdateFound || eski.Dersler.DeletedFound);
             Assert.Equal(40, eski.Zamanlar.Single().DersSuresi);
+
+            string metin = File.ReadAllText(Path.Combine(Ortam.Kok, "002_RenvoVan", "example", "eski.xml"));
+            var nobetOnce = HddWebServiceResult.Create(metin);
+            nobetOnce.CompareGetChanges(HddWebServiceResult.Create(metin.Replace("Bahçe", "Koridor")));
+            Assert.True(nobetOnce.UpdateFound);
+            Assert.Equal("Koridor", nobetOnce.OgretmenNobetleri.Single().NobetYeri);
         }
 
         [Fact]
         public void ListeKarsilastirma_DesteklenmeyenTurVeSiraKurali()
         {
-            var nobet = new ListEquatable<OgretmenNobetXml> { new OgretmenNobetXml() };
-            Assert.Throws<ArrayTypeMismatchException>(() => nobet.CompareGetChanges(new ListEquatable<OgretmenNobetXml>()));
+            var taban = new ListEquatable<HddResultXmlAttributeBase> { new HddResultXmlAttributeBase() };
+            Assert.Throws<ArrayTypeMismatchException>(() => taban.CompareGetChanges(new ListEquatable<HddResultXmlAttributeBase>()));
+            Assert.Single(new HashSet<MaasUcretXml> { new MaasUcretXml { OgretmenKodu = 1, MaasUcretKodu = 2 }, new MaasUcretXml { OgretmenKodu = 1, MaasUcretKodu = 2 } });
 
             var a = new SinifXml { SinifId = Guid.NewGuid(), SinifKodu = "9-A", SeviyeKodu = "9" };
             var b = new SinifXml { SinifId = Guid.NewGuid(), SinifKodu = "9-B", SeviyeKodu = "9" };
@@ -74,6 +81,7 @@ namespace DordaVel.Tests
             Assert.Equal("123400", HddWebServiceResult.MebKodu);
             Assert.StartsWith("123400", new OgretmenXml().CreateTcKimlikSanal());
             Assert.Equal("bostcno", new OgretmenXml { TCKimlikNo = "1234" }.TCKimlikNo);
+            Assert.False(new OgretmenXml { TCKimlikNo = "1234" }.TcKimlikGercek);
         }
 
         [Fact]

@@ -31,7 +31,10 @@ namespace RenvoVan.Serializers
             catch (Exception SEx)
             {
                 // XmlSerializer wraps parse and conversion errors in an InvalidOperationException,
-                // so the caller receives the inner error instead of the wrapper.
+                // so the caller receives the inner error instead of the wrapper; an error without an
+                // inner one is rethrown as it is.
+                if (SEx.InnerException == null)
+                    throw;
                 throw SEx.InnerException;
             }
         }

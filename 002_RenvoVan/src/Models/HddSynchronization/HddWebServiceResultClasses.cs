@@ -130,15 +130,19 @@ namespace RenvoVan.Models.HddSynchronization
             this.Programlar.CompareGetChanges(Other.Programlar);
             this.Zamanlar.CompareGetChanges(Other.Zamanlar);
             this.OgretmenMaasUcretleri.CompareGetChanges(Other.OgretmenMaasUcretleri);
+            this.OgretmenNobetleri.CompareGetChanges(Other.OgretmenNobetleri);
 
             this.NewFound = this.Ogretmenler.NewFound || this.Dersler.NewFound || this.Siniflar.NewFound
-                            || this.Programlar.NewFound || this.Zamanlar.NewFound || this.OgretmenMaasUcretleri.NewFound;
+                            || this.Programlar.NewFound || this.Zamanlar.NewFound || this.OgretmenMaasUcretleri.NewFound
+                            || this.OgretmenNobetleri.NewFound;
 
             this.UpdateFound = this.Ogretmenler.UpdateFound || this.Dersler.UpdateFound || this.Siniflar.UpdateFound
-                               || this.Programlar.UpdateFound || this.Zamanlar.UpdateFound || this.OgretmenMaasUcretleri.UpdateFound;
+                               || this.Programlar.UpdateFound || this.Zamanlar.UpdateFound || this.OgretmenMaasUcretleri.UpdateFound
+                               || this.OgretmenNobetleri.UpdateFound;
 
             this.DeletedFound = this.Ogretmenler.DeletedFound || this.Dersler.DeletedFound || this.Siniflar.DeletedFound
-                               || this.Programlar.DeletedFound || this.Zamanlar.DeletedFound || this.OgretmenMaasUcretleri.DeletedFound;
+                               || this.Programlar.DeletedFound || this.Zamanlar.DeletedFound || this.OgretmenMaasUcretleri.DeletedFound
+                               || this.OgretmenNobetleri.DeletedFound;
 
         }
     }
@@ -157,11 +161,11 @@ namespace RenvoVan.Models.HddSynchronization
         /// <summary>
         /// When the TCKimlikNo attribute is absent from the XML, the setter never runs, so this
         /// field stays null and TcKimlikGercek is false; once the setter runs, it always stores a
-        /// non-empty string.
+        /// non-empty string, and TcKimlikGercek is false for the "bostcno" placeholder too.
         /// </summary>
         [XmlIgnore]
         private String _TCKimlikNo;
-        [XmlIgnore] public bool TcKimlikGercek => !String.IsNullOrEmpty(_TCKimlikNo);
+        [XmlIgnore] public bool TcKimlikGercek => !String.IsNullOrEmpty(_TCKimlikNo) && _TCKimlikNo != "bostcno";
 
 
         [XmlAttributeAttribute(AttributeName = "OgretmenID")]
@@ -231,7 +235,9 @@ namespace RenvoVan.Models.HddSynchronization
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (OgretmenID, TCKimlikNo, OgretmenKodu, Adi, Soyadi, Email, OgretmenTipi, BransKodu, BransAdi, Idareci,
+                AtolyeSefi, AlanSefi, Koordinator).GetHashCode();
         }
 
 
@@ -324,7 +330,7 @@ namespace RenvoVan.Models.HddSynchronization
         public String CreateTcKimlikSanal()
         {
             String StrSanal = null;
-            var Rnd = new Random(DateTime.Now.Ticks.GetHashCode());
+            var Rnd = new Random(Guid.NewGuid().GetHashCode());
             var RndNo = Rnd.Next(10000, 99999);
 
             if (String.IsNullOrEmpty(HddWebServiceResult.MebKodu))
@@ -383,7 +389,8 @@ namespace RenvoVan.Models.HddSynchronization
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (DersId, SeviyeKodu, DersKodu, Adi, ToplamSaat).GetHashCode();
         }
 
 
@@ -468,7 +475,8 @@ namespace RenvoVan.Models.HddSynchronization
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (SinifId, SinifKodu, SeviyeKodu).GetHashCode();
         }
 
 
@@ -547,7 +555,8 @@ namespace RenvoVan.Models.HddSynchronization
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (SinifId, OgretmenId, DersId, BlokSirasi, GunSirasi, DersSirasi, Sure, DagitimYapildi).GetHashCode();
         }
 
         #endregion

@@ -80,6 +80,11 @@ namespace RenvoVan.Models.HddSynchronization
                 ListEquatable<MaasUcretXml> n = (ListEquatable<MaasUcretXml>)Enumerable.Cast<MaasUcretXml>((IEnumerable<MaasUcretXml>)NewList);
                 GetChanges(n);
             }
+            else if (typeof(T) == typeof(OgretmenNobetXml))
+            {
+                ListEquatable<OgretmenNobetXml> n = (ListEquatable<OgretmenNobetXml>)Enumerable.Cast<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)NewList);
+                GetChanges(n);
+            }
             else
             {
                 // Any other element type ends here, before any record status is changed, with the
@@ -294,6 +299,38 @@ namespace RenvoVan.Models.HddSynchronization
             {
                 list.ForEach(delegate (MaasUcretXml og) { og.Status = ChangeStatus.New; });
                 Solds.AddRange((IEnumerable<MaasUcretXml>)list);
+                NewFound = true;
+            }
+        }
+
+        private void GetChanges(ListEquatable<OgretmenNobetXml> NewList)
+        {
+            var Solds = (ListEquatable<OgretmenNobetXml>)Enumerable.Cast<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)this);
+            foreach (var ItemCurrent in Solds)
+            {
+                // Duty entries are matched on teacher code and day; a matched pair is Changed when
+                // its names, place or shift differ.
+                var ItemNew = Enumerable.FirstOrDefault<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)NewList, (Func<OgretmenNobetXml, bool>)(o => o.OgrKod == ItemCurrent.OgrKod && o.NobetGun == ItemCurrent.NobetGun));
+                if (ItemNew is null)
+                {
+                    ItemCurrent.Status = ChangeStatus.Deleted;
+                    DeletedFound = true;
+                    continue;
+                }
+                if (ItemCurrent == ItemNew)
+                {
+                    ItemNew.Status = ItemCurrent.Status = ChangeStatus.NotChanged;
+                    continue;
+                }
+                ItemNew.Status = ChangeStatus.Changed;
+                ItemCurrent.UpdateFrom(ItemNew);
+                UpdateFound = true;
+            }
+            ListEquatable<OgretmenNobetXml> list = NewList.Where(o => o.Status == ChangeStatus.NotSet).ToListEquatable();
+            if (list != null && list.Count > 0)
+            {
+                list.ForEach(delegate (OgretmenNobetXml og) { og.Status = ChangeStatus.New; });
+                Solds.AddRange((IEnumerable<OgretmenNobetXml>)list);
                 NewFound = true;
             }
         }

@@ -40,7 +40,8 @@ namespace RenvoVan.Models.HddSynchronization
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (OgretmenKodu, GunSirasi, DersSirasi, MaasUcretKodu).GetHashCode();
         }
 
         /// <inheritdoc />

@@ -2,8 +2,7 @@
  * Holds one teacher duty entry read from XML attributes: duty day, teacher code and name, duty
  * place and shift as text. Equality compares all six attribute fields and ignores the record's
  * status. UpdateFrom overwrites all six, so after an update the two records compare equal.
- * CompareGetChanges in ListEquatable has no branch for this type and throws
- * ArrayTypeMismatchException if asked to compare a list of it.
+ * CompareGetChanges in ListEquatable matches old and new entries on teacher code and day.
  */
 using System;
 using System.ComponentModel;
@@ -21,7 +20,7 @@ namespace RenvoVan.Models.HddSynchronization
         /// Nesnenin geçerli olup olmadığını belirtir.
         /// </summary>
         [XmlIgnore]
-        public bool IsValid => OgrKod.ToString() != "" && !string.IsNullOrEmpty(OgrKod.ToString()) && !string.IsNullOrEmpty(OgrKod.ToString());
+        public bool IsValid => OgrKod.ToString() != "" && !string.IsNullOrEmpty(OgrAdi) && !string.IsNullOrEmpty(OgrSoyadi);
 
         /// <inheritdoc />
         public static bool operator ==(OgretmenNobetXml Item1, OgretmenNobetXml Item2)
@@ -50,7 +49,8 @@ namespace RenvoVan.Models.HddSynchronization
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (NobetGun, OgrAdi, OgrSoyadi, NobetYeri, NobetTedrisati, OgrKod).GetHashCode();
         }
 
         /// <inheritdoc />

@@ -1,7 +1,7 @@
 /*
  * Models one bell-time slot read from XML attributes: day name and index, shift flag, lesson
  * index, and start and end times as text. Setting either time also parses it into a DateTime, and
- * the lesson length is the minutes part of their difference, for example 40 for 08:30 to 09:10.
+ * the lesson length is their difference in whole minutes, for example 40 for 08:30 to 09:10.
  * Equality covers these attribute values but not the record's status. ListEquatable matches old
  * and new slots by day and lesson index, then uses == to find the ones that changed.
  */
@@ -21,7 +21,7 @@ namespace RenvoVan.Models.HddSynchronization
         /// Dersin Süresi
         /// </summary>
         [XmlIgnore]
-        public int DersSuresi => (BitisSaati - BaslangicSaati).Minutes;
+        public int DersSuresi => (int)(BitisSaati - BaslangicSaati).TotalMinutes;
 
         /// <inheritdoc />
         public static bool operator ==(ZamanXml Item1, ZamanXml Item2)
@@ -50,7 +50,8 @@ namespace RenvoVan.Models.HddSynchronization
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the fields Equals compares, so equal items hash alike.
+            return (GunAdi, GunSirasi, IkiliOgretim, DersSirasi, Baslangic, Bitis).GetHashCode();
         }
 
         /// <inheritdoc />
