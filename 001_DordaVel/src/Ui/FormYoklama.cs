@@ -1457,16 +1457,17 @@ namespace DordaVel.Ui
             ZamanAsimiSifirla();
 
             // An expired session sends the teacher back to the PIN step. The selected lesson is
-            // kept, so only the PIN has to be entered again.
+            // kept, so only the PIN has to be entered again. The message goes to the PIN step, because
+            // BasaDon hides the list step.
             if (!_oturum.TokenGecerli)
             {
-                DurumBildir("Oturum süresi doldu. PIN'inizi yeniden girin.", true);
                 BasaDon();
+                HataGoster("Oturum süresi doldu. PIN'inizi yeniden girin.");
                 return;
             }
 
-            // Disabled during the request so the list cannot be sent twice, and re-enabled
-            // whatever the result.
+            // Disabled during the request so the list cannot be sent twice, and re-enabled only
+            // after a failure; after a success the window closes.
             btnKaydet.Enabled = false;
             DurumBildir("Kaydediliyor...", false);
 
@@ -1475,7 +1476,7 @@ namespace DordaVel.Ui
             YoklamaKayitSonucu sonuc = await _yoklamaService.KaydetAsync(_oturum, _seciliDers, SeciliDersSirasi(),
                 _ogrenciler);
 
-            btnKaydet.Enabled = true;
+            btnKaydet.Enabled = !sonuc.Basarili;
 
             if (sonuc.Basarili)
             {
@@ -1507,6 +1508,11 @@ namespace DordaVel.Ui
             _ogrenciler.Clear();
             _durumButonlari.Clear();
 
+            // Old rows are disposed explicitly, because Controls.Clear only removes them.
+            foreach (Control eski in pnlOgrenciListesi.Controls.Cast<Control>().ToList())
+            {
+                eski.Dispose();
+            }
             pnlOgrenciListesi.Controls.Clear();
             pnlListeAdimi.Visible = false;
             pnlPinAdimi.Visible = true;
