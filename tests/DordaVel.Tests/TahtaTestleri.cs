@@ -200,6 +200,11 @@ namespace DordaVel.Tests
             Assert.Null(Ortam.Yanit(baskaOkul, 3));
             Assert.True(UiControl.GetLockStatus());
 
+            // Yanıtı sunucuya iletilemeyen komut programı kapatmaz.
+            Settings.Default["SignalRResponseMethode"] = "Yok";
+            try { Assert.Null(Ortam.Yanit(Ortam.KomutGonder("{\"request\":\"GetLockStatus\",\"target\":\"" + Ozel + "\"}"), 3)); }
+            finally { Settings.Default["SignalRResponseMethode"] = "SendResponse"; }
+
             int once = GucKaydi().Length;
             Assert.True((bool)Ortam.Yanit(Ortam.KomutGonder("{\"request\":\"Lock\",\"target\":\"" + Ozel + "\"}"))["requestSuccessful"]);
             Assert.EndsWith(" Lock", GucKaydi().Substring(once).Trim());

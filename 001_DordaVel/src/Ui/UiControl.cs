@@ -128,9 +128,7 @@ namespace DordaVel.Ui
             {
                 // Komutu getiren web API ya da SignalR yanıtı önce çağırana ulaşsın.
                 await Task.Delay(500);
-                _signalR.Disconnect();
-                for (int i = 0; i < 50 && _signalR.Connected; i++)
-                    await Task.Delay(100);
+                await _signalR.Disconnect();
                 WebServer.Stop();
                 _usbAnahtar.Dispose();
                 Calistir(() =>

@@ -40,6 +40,7 @@ namespace DordaVel.WebClientEngine
                 try
                 {
                     SignalRHubConnection.StartAsync().Wait();
+                    ConnectionRegister().Wait();
                 }
                 catch (Exception ex)
                 {
@@ -65,7 +66,7 @@ namespace DordaVel.WebClientEngine
                     UnRegisterEvents();
                     try
                     {
-                        Disconnect();
+                        await Disconnect();
                     }
                     catch { }
                     throw ex;
@@ -73,7 +74,7 @@ namespace DordaVel.WebClientEngine
             }
         }
 
-        public async void Disconnect()
+        public async Task Disconnect()
         {
             if (SignalRHubConnection.State == HubConnectionState.Connected)
             {
@@ -265,7 +266,13 @@ namespace DordaVel.WebClientEngine
                 if (Request.TargetId == Settings.Default.GuidPrivate)
                 {
                     Response.RequestSuccessful = true;
-                    await ResponseMessageAsync(Response);
+                    // As in the error branch, a response the hub does not take is dropped; an
+                    // exception leaving this async void handler would end the program.
+                    try
+                    {
+                        await ResponseMessageAsync(Response);
+                    }
+                    catch { }
                 }
             }
         }
