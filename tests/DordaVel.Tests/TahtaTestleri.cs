@@ -214,7 +214,10 @@ namespace DordaVel.Tests
             Assert.Equal("NavigateWebPage parameter cannot be null", (string)hatali["message"]);
 
             Assert.True((bool)Ortam.Yanit(Ortam.KomutGonder("{\"request\":\"LockPageRefreshEnabled\",\"target\":\"" + Ozel + "\",\"parameters\":true}"))["requestSuccessful"]);
+            DateTime yenilemeOncesi = DateTime.Now;
             Assert.True((bool)Ortam.Yanit(Ortam.KomutGonder("{\"request\":\"LockPageRefresh\",\"target\":\"" + Ozel + "\"}"))["requestSuccessful"]);
+            // Yenileme çizelgeyi sunucudan alıp önbelleğe yazar; bitmesi beklenir ki sonraki test önbelleği kendisi yazsın.
+            Assert.True(Ortam.Bekle(() => File.GetLastWriteTime(DersSaatiService.OnbellekYoluBelirle()) > yenilemeOncesi));
         }
 
         [Fact]
