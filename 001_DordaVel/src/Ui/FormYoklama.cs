@@ -1508,12 +1508,8 @@ namespace DordaVel.Ui
             _ogrenciler.Clear();
             _durumButonlari.Clear();
 
-            // Old rows are disposed explicitly, because Controls.Clear only removes them.
-            foreach (Control eski in pnlOgrenciListesi.Controls.Cast<Control>().ToList())
-            {
-                eski.Dispose();
-            }
-            pnlOgrenciListesi.Controls.Clear();
+            // With _ogrenciler empty, OgrencileriCiz only disposes and removes the old rows.
+            OgrencileriCiz();
             pnlListeAdimi.Visible = false;
             pnlPinAdimi.Visible = true;
             pnlPinAdimi.BringToFront();
