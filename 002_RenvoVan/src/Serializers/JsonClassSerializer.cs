@@ -33,9 +33,9 @@ namespace RenvoVan.Serializers
         {
             try
             {
-                var tNewSerializer = new MemoryStream(Encoding.UTF8.GetBytes(JsonText));
-                var tResult = (T)new DataContractJsonSerializer(typeof(T)).ReadObject(tNewSerializer);
-                tNewSerializer.Close();
+                var tStream = new MemoryStream(Encoding.UTF8.GetBytes(JsonText));
+                var tResult = (T)new DataContractJsonSerializer(typeof(T)).ReadObject(tStream);
+                tStream.Close();
                 return tResult;
             }
             catch

@@ -25,17 +25,14 @@ namespace RenvoVan.Models.HddSynchronization
                 xml.XmlResolver = null;
                 xml.LoadXml(XmlData);
 
-                var rlnkRekl = "root";
-                var nl = "Calismalar";
-
-                var lnk = xml.SelectNodes(rlnkRekl)[0].SelectNodes(nl);
+                var calismaNodes = xml.SelectNodes("root")[0].SelectNodes("Calismalar");
                
-                foreach (XmlNode lnki in lnk)
+                foreach (XmlNode calismaNode in calismaNodes)
                 {
                     calismaList.Add(new Calismalar()
                     {
-                        Calisma_Adi = lnki.Attributes["Calisma_Adi"].Value,
-                        Calisma_Kod = Convert.ToInt32(lnki.Attributes["Calisma_Kod"].Value)
+                        Calisma_Adi = calismaNode.Attributes["Calisma_Adi"].Value,
+                        Calisma_Kod = Convert.ToInt32(calismaNode.Attributes["Calisma_Kod"].Value)
                     });
                 }
             }

@@ -48,42 +48,35 @@ namespace RenvoVan.Models.HddSynchronization
             UpdateFound = false;
             DeletedFound = false;
             // The type test picks a typed overload. Because Enumerable.Cast hands back the same
-            // object when it already is a sequence of the target type, n is NewList itself and not
-            // a copy.
+            // object when it already is a sequence of the target type, the overload gets NewList
+            // itself and not a copy.
             if (typeof(T) == typeof(OgretmenXml))
             {
-                ListEquatable<OgretmenXml> n = (ListEquatable<OgretmenXml>)Enumerable.Cast<OgretmenXml>((IEnumerable<OgretmenXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<OgretmenXml>)NewList.Cast<OgretmenXml>());
             }
             else if (typeof(T) == typeof(DersXml))
             {
-                ListEquatable<DersXml> n = (ListEquatable<DersXml>)Enumerable.Cast<DersXml>((IEnumerable<DersXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<DersXml>)NewList.Cast<DersXml>());
             }
             else if (typeof(T) == typeof(SinifXml))
             {
-                ListEquatable<SinifXml> n = (ListEquatable<SinifXml>)Enumerable.Cast<SinifXml>((IEnumerable<SinifXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<SinifXml>)NewList.Cast<SinifXml>());
             }
             else if (typeof(T) == typeof(ProgramXml))
             {
-                ListEquatable<ProgramXml> n = (ListEquatable<ProgramXml>)Enumerable.Cast<ProgramXml>((IEnumerable<ProgramXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<ProgramXml>)NewList.Cast<ProgramXml>());
             }
             else if (typeof(T) == typeof(ZamanXml))
             {
-                ListEquatable<ZamanXml> n = (ListEquatable<ZamanXml>)Enumerable.Cast<ZamanXml>((IEnumerable<ZamanXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<ZamanXml>)NewList.Cast<ZamanXml>());
             }
             else if (typeof(T) == typeof(MaasUcretXml))
             {
-                ListEquatable<MaasUcretXml> n = (ListEquatable<MaasUcretXml>)Enumerable.Cast<MaasUcretXml>((IEnumerable<MaasUcretXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<MaasUcretXml>)NewList.Cast<MaasUcretXml>());
             }
             else if (typeof(T) == typeof(OgretmenNobetXml))
             {
-                ListEquatable<OgretmenNobetXml> n = (ListEquatable<OgretmenNobetXml>)Enumerable.Cast<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)NewList);
-                GetChanges(n);
+                GetChanges((ListEquatable<OgretmenNobetXml>)NewList.Cast<OgretmenNobetXml>());
             }
             else
             {
@@ -95,15 +88,15 @@ namespace RenvoVan.Models.HddSynchronization
 
         private void GetChanges(ListEquatable<OgretmenXml> NewList)
         {
-            // Solds is this list itself, seen with its concrete element type, so the statuses set
+            // OldList is this list itself, seen with its concrete element type, so the statuses set
             // below and the AddRange at the end change this instance.
-            var Solds = (ListEquatable<OgretmenXml>)Enumerable.Cast<OgretmenXml>((IEnumerable<OgretmenXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<OgretmenXml>)this.Cast<OgretmenXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Teachers are matched on OgretmenID. FirstOrDefault takes the first match, so if
                 // the new list repeats an ID, the later copies stay NotSet and are appended as New
                 // below.
-                var ItemNew = Enumerable.FirstOrDefault<OgretmenXml>((IEnumerable<OgretmenXml>)NewList, (Func<OgretmenXml, bool>)(o => o.OgretmenID == ItemCurrent.OgretmenID));
+                var ItemNew = NewList.FirstOrDefault(o => o.OgretmenID == ItemCurrent.OgretmenID);
                 if (ItemNew is null)
                 {
                     // A missing record is only marked Deleted; it stays in the list with that
@@ -137,18 +130,18 @@ namespace RenvoVan.Models.HddSynchronization
                 // it throws InvalidOperationException. Example: old [k1, k2] and new [k1
                 // unchanged, k3] give k1 NotChanged, k2 Deleted and k3 New; this list becomes [k1,
                 // k2, k3], with DeletedFound and NewFound true.
-                Solds.AddRange((IEnumerable<OgretmenXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<DersXml> NewList)
         {
-            var Solds = (ListEquatable<DersXml>)Enumerable.Cast<DersXml>((IEnumerable<DersXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<DersXml>)this.Cast<DersXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Lessons are matched on DersId; the rest of the pass is the same as for teachers.
-                var ItemNew = Enumerable.FirstOrDefault<DersXml>((IEnumerable<DersXml>)NewList, (Func<DersXml, bool>)(o => o.DersId == ItemCurrent.DersId));
+                var ItemNew = NewList.FirstOrDefault(o => o.DersId == ItemCurrent.DersId);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -168,18 +161,18 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (DersXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<DersXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<SinifXml> NewList)
         {
-            var Solds = (ListEquatable<SinifXml>)Enumerable.Cast<SinifXml>((IEnumerable<SinifXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<SinifXml>)this.Cast<SinifXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Classes are matched on SinifId.
-                var ItemNew = Enumerable.FirstOrDefault<SinifXml>((IEnumerable<SinifXml>)NewList, (Func<SinifXml, bool>)(o => o.SinifId == ItemCurrent.SinifId));
+                var ItemNew = NewList.FirstOrDefault(o => o.SinifId == ItemCurrent.SinifId);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -199,20 +192,20 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (SinifXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<SinifXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<ProgramXml> NewList)
         {
-            var Solds = (ListEquatable<ProgramXml>)Enumerable.Cast<ProgramXml>((IEnumerable<ProgramXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<ProgramXml>)this.Cast<ProgramXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Programme entries have no single id: a match needs the same teacher, lesson,
                 // class and block index. Changing any of these therefore reads as one Deleted and
                 // one New record rather than a Changed one.
-                var ItemNew = Enumerable.FirstOrDefault<ProgramXml>((IEnumerable<ProgramXml>)NewList, (Func<ProgramXml, bool>)(o => o.OgretmenId == ItemCurrent.OgretmenId && o.DersId == ItemCurrent.DersId && o.SinifId == ItemCurrent.SinifId && o.BlokSirasi == ItemCurrent.BlokSirasi));
+                var ItemNew = NewList.FirstOrDefault(o => o.OgretmenId == ItemCurrent.OgretmenId && o.DersId == ItemCurrent.DersId && o.SinifId == ItemCurrent.SinifId && o.BlokSirasi == ItemCurrent.BlokSirasi);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -232,20 +225,20 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (ProgramXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<ProgramXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<ZamanXml> NewList)
         {
-            var Solds = (ListEquatable<ZamanXml>)Enumerable.Cast<ZamanXml>((IEnumerable<ZamanXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<ZamanXml>)this.Cast<ZamanXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Time slots are matched on day index and lesson index, the two fields
                 // ZamanXml.UpdateFrom leaves alone. A slot whose only change is its day name,
                 // shift or times therefore becomes Changed.
-                var ItemNew = Enumerable.FirstOrDefault<ZamanXml>((IEnumerable<ZamanXml>)NewList, (Func<ZamanXml, bool>)(o => o.GunSirasi == ItemCurrent.GunSirasi && o.DersSirasi == ItemCurrent.DersSirasi));
+                var ItemNew = NewList.FirstOrDefault(o => o.GunSirasi == ItemCurrent.GunSirasi && o.DersSirasi == ItemCurrent.DersSirasi);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -265,20 +258,20 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (ZamanXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<ZamanXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<MaasUcretXml> NewList)
         {
-            var Solds = (ListEquatable<MaasUcretXml>)Enumerable.Cast<MaasUcretXml>((IEnumerable<MaasUcretXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<MaasUcretXml>)this.Cast<MaasUcretXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Pay entries are matched on teacher code, day and lesson. MaasUcretXml equality
                 // adds only the pay code to these keys, so a matched pair is Changed exactly when
                 // its pay code differs.
-                var ItemNew = Enumerable.FirstOrDefault<MaasUcretXml>((IEnumerable<MaasUcretXml>)NewList, (Func<MaasUcretXml, bool>)(o => o.OgretmenKodu == ItemCurrent.OgretmenKodu && o.GunSirasi == ItemCurrent.GunSirasi && o.DersSirasi == ItemCurrent.DersSirasi));
+                var ItemNew = NewList.FirstOrDefault(o => o.OgretmenKodu == ItemCurrent.OgretmenKodu && o.GunSirasi == ItemCurrent.GunSirasi && o.DersSirasi == ItemCurrent.DersSirasi);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -298,19 +291,19 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (MaasUcretXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<MaasUcretXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
 
         private void GetChanges(ListEquatable<OgretmenNobetXml> NewList)
         {
-            var Solds = (ListEquatable<OgretmenNobetXml>)Enumerable.Cast<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)this);
-            foreach (var ItemCurrent in Solds)
+            var OldList = (ListEquatable<OgretmenNobetXml>)this.Cast<OgretmenNobetXml>();
+            foreach (var ItemCurrent in OldList)
             {
                 // Duty entries are matched on teacher code and day; a matched pair is Changed when
                 // its names, place or shift differ.
-                var ItemNew = Enumerable.FirstOrDefault<OgretmenNobetXml>((IEnumerable<OgretmenNobetXml>)NewList, (Func<OgretmenNobetXml, bool>)(o => o.OgrKod == ItemCurrent.OgrKod && o.NobetGun == ItemCurrent.NobetGun));
+                var ItemNew = NewList.FirstOrDefault(o => o.OgrKod == ItemCurrent.OgrKod && o.NobetGun == ItemCurrent.NobetGun);
                 if (ItemNew is null)
                 {
                     ItemCurrent.Status = ChangeStatus.Deleted;
@@ -330,7 +323,7 @@ namespace RenvoVan.Models.HddSynchronization
             if (list != null && list.Count > 0)
             {
                 list.ForEach(delegate (OgretmenNobetXml og) { og.Status = ChangeStatus.New; });
-                Solds.AddRange((IEnumerable<OgretmenNobetXml>)list);
+                OldList.AddRange(list);
                 NewFound = true;
             }
         }
@@ -356,7 +349,7 @@ namespace RenvoVan.Models.HddSynchronization
                 {
                     for (int i = 0; i < Item1.Count; i++)
                     {
-                        if (!Item1[i].Equals((object)Item2[i]))
+                        if (!Item1[i].Equals(Item2[i]))
                             return false;
                     }
                 }
