@@ -70,16 +70,16 @@ namespace DordaVel.Services
                 string sistem = Path.GetPathRoot(Environment.SystemDirectory);
                 var suanki = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-                foreach (var suruculer in DriveInfo.GetDrives())
+                foreach (var surucu in DriveInfo.GetDrives())
                 {
                     try
                     {
-                        if (suruculer.DriveType != DriveType.Removable && suruculer.DriveType != DriveType.Fixed)
+                        if (surucu.DriveType != DriveType.Removable && surucu.DriveType != DriveType.Fixed)
                             continue;
-                        string kok = suruculer.RootDirectory.FullName;
+                        string kok = surucu.RootDirectory.FullName;
                         // The drive holding the Windows system folder is skipped, as are drives
                         // that are not ready, such as an empty card reader.
-                        if (string.Equals(kok, sistem, StringComparison.OrdinalIgnoreCase) || !suruculer.IsReady) continue;
+                        if (string.Equals(kok, sistem, StringComparison.OrdinalIgnoreCase) || !surucu.IsReady) continue;
                         // Yalnız anahtar dosyalı sürücüler
                         if (File.Exists(Path.Combine(kok, UsbAnahtarDosyasi.DosyaAdi)))
                             suanki.Add(kok);

@@ -10,7 +10,6 @@
  */
 using DordaVel.Models;
 using DordaVel.Services;
-using DordaVel.Ui;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -300,25 +299,23 @@ namespace DordaVel.Ui
                     Font = Yazi(16f, FontStyle.Bold),
                     Yaricap = Px(12),
                     BackColor = yardimci ? Color.FromArgb(0xF1, 0xF5, 0xF9) : Color.White,
-                    ForeColor = yardimci ? Color.FromArgb(0x64, 0x74, 0x8B) : Color.FromArgb(0x0F, 0x17, 0x2A),
-                    KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0)
+                    ForeColor = yardimci ? GriYazi : KoyuYazi,
+                    KenarRengi = Cizgi
                 };
 
-                // Each click handler gets its own copy of its key's label.
-                string yakalanan = etiket;
                 tus.Click += (s, e) =>
                 {
-                    if (yakalanan == "C")
+                    if (etiket == "C")
                     {
                         PinTemizle();
                     }
-                    else if (yakalanan == "⌫")
+                    else if (etiket == "⌫")
                     {
                         RakamSil();
                     }
                     else
                     {
-                        RakamEkle(yakalanan);
+                        RakamEkle(etiket);
                     }
                 };
 
@@ -563,12 +560,10 @@ namespace DordaVel.Ui
                     lblSecimBaslik.Text = "Dersi seçin";
                     foreach (YoklamaDersi s in secenekler)
                     {
-                        // A per-row copy, so each click applies its own option.
-                        YoklamaDersi yakalanan = s;
                         satirlar.Add(SecimSatiri(
-                            yakalanan.GosterimAdi,
-                            yakalanan.AdSoyad ?? string.Empty,
-                            () => DersiUygula(yakalanan)));
+                            s.GosterimAdi,
+                            s.AdSoyad ?? string.Empty,
+                            () => DersiUygula(s)));
                     }
                     satirlar.Add(AyiriciMetin("veya okuldaki bir öğretmeni seçin"));
                 }
@@ -592,11 +587,10 @@ namespace DordaVel.Ui
                             continue;
                         }
 
-                        YoklamaOgretmen yakalanan = ogretmen;
                         satirlar.Add(SecimSatiri(
-                            yakalanan.AdSoyad ?? "-",
-                            yakalanan.Brans ?? string.Empty,
-                            () => OgretmeniUygula(yakalanan)));
+                            ogretmen.AdSoyad ?? "-",
+                            ogretmen.Brans ?? string.Empty,
+                            () => OgretmeniUygula(ogretmen)));
                     }
                 }
                 else
@@ -629,7 +623,7 @@ namespace DordaVel.Ui
             DersSaati zilDersi = _dersSaatiService.SuAnkiVeyaYaklasanDers();
             // Class, lesson ids and lesson name are taken from the suggested lesson even though
             // the teacher differs. Without a suggestion SinifID stays null, and after the PIN
-            // OrgencileriYukleAsync shows its class-not-resolved message. A null DersSirasi is
+            // OgrencileriYukleAsync shows its class-not-resolved message. A null DersSirasi is
             // resolved later by SeciliDersSirasi.
             _seciliDers = new YoklamaDersi
             {
@@ -675,7 +669,7 @@ namespace DordaVel.Ui
                 Dock = DockStyle.Top,
                 Height = Px(58),
                 BackColor = Color.White,
-                KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0),
+                KenarRengi = Cizgi,
                 Yaricap = Px(10),
                 Padding = new Padding(Px(16), Px(8), Px(16), Px(8)),
                 Margin = new Padding(0, 0, 0, Px(8)),
@@ -700,7 +694,7 @@ namespace DordaVel.Ui
             {
                 Text = baslik,
                 Font = Yazi(11f, FontStyle.Bold),
-                ForeColor = Color.FromArgb(0x0F, 0x17, 0x2A),
+                ForeColor = KoyuYazi,
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleLeft,
                 AutoEllipsis = true,
@@ -716,7 +710,7 @@ namespace DordaVel.Ui
                 {
                     Text = altBaslik,
                     Font = Yazi(8.5f),
-                    ForeColor = Color.FromArgb(0x64, 0x74, 0x8B),
+                    ForeColor = GriYazi,
                     Dock = DockStyle.Fill,
                     AutoSize = true,
                     AutoEllipsis = true,
@@ -767,7 +761,7 @@ namespace DordaVel.Ui
                 Dock = DockStyle.Top,
                 Height = 36,
                 Font = new Font("Segoe UI", 9f),
-                ForeColor = Color.FromArgb(0x6B, 0x72, 0x80),
+                ForeColor = PasifYazi,
                 TextAlign = ContentAlignment.MiddleCenter
             };
         }
@@ -1030,7 +1024,7 @@ namespace DordaVel.Ui
                 Dock = DockStyle.Top,
                 Height = Px(SatirYuksekligi),
                 BackColor = kilitli ? KilitliSatirZemini : Color.White,
-                KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0),
+                KenarRengi = Cizgi,
                 Yaricap = Px(10),
                 Padding = new Padding(Px(16), Px(6), Px(12), Px(6)),
                 Margin = new Padding(0, 0, 0, Px(8))
@@ -1362,7 +1356,7 @@ namespace DordaVel.Ui
                     butonlar[i].ForeColor = PasifYazi;
                     if (yuvarlak != null)
                     {
-                        yuvarlak.KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0);
+                        yuvarlak.KenarRengi = Cizgi;
                     }
                 }
                 // Forces a repaint, since the border color is a custom property.
@@ -1397,12 +1391,12 @@ namespace DordaVel.Ui
             // Every student not in those three is counted under Var, so the shown parts always add
             // up to Toplam. Example: 30 students with 2 Yok and 1 Geç give "Toplam 30 · Var 27 ·
             // Yok 2 · Geç 1".
-            int pasif = toplam - yok - gec - nobetci;
+            int mevcut = toplam - yok - gec - nobetci;
 
             List<string> parcalar = new List<string>
             {
                 "Toplam " + toplam,
-                "Var " + pasif
+                "Var " + mevcut
             };
             if (yok > 0)
             {
@@ -1496,7 +1490,7 @@ namespace DordaVel.Ui
         {
             lblKayitDurumu.Text = mesaj;
             // Error messages and progress or success messages use two fixed colors.
-            lblKayitDurumu.ForeColor = hata ? Color.FromArgb(0xDC, 0x26, 0x26) : Color.FromArgb(0x16, 0xA3, 0x4A);
+            lblKayitDurumu.ForeColor = hata ? Kirmizi : Color.FromArgb(0x16, 0xA3, 0x4A);
         }
 
         private void BasaDon()
@@ -1703,7 +1697,7 @@ namespace DordaVel.Ui
             // 
             // pnlUst
             // 
-            this.pnlUst.BackColor = System.Drawing.Color.FromArgb(37, 99, 235);
+            this.pnlUst.BackColor = Mavi;
             this.pnlUst.Controls.Add(this.tblUst);
             this.pnlUst.Dock = System.Windows.Forms.DockStyle.Top;
             this.pnlUst.Height = Px(72);
@@ -1711,7 +1705,7 @@ namespace DordaVel.Ui
             // 
             // tblUst
             // 
-            this.tblUst.BackColor = System.Drawing.Color.FromArgb(37, 99, 235);
+            this.tblUst.BackColor = Mavi;
             this.tblUst.ColumnCount = 2;
             this.tblUst.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tblUst.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.AutoSize));
@@ -1723,7 +1717,7 @@ namespace DordaVel.Ui
             // 
             // tblUstBaslik
             // 
-            this.tblUstBaslik.BackColor = System.Drawing.Color.FromArgb(37, 99, 235);
+            this.tblUstBaslik.BackColor = Mavi;
             this.tblUstBaslik.ColumnCount = 1;
             this.tblUstBaslik.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tblUstBaslik.Controls.Add(this.lblBaslik, 0, 0);
@@ -1747,7 +1741,7 @@ namespace DordaVel.Ui
             // 
             this.lblUstBilgi.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblUstBilgi.Font = Yazi(9f);
-            this.lblUstBilgi.ForeColor = System.Drawing.Color.FromArgb(191, 219, 254);
+            this.lblUstBilgi.ForeColor = AcikMavi;
             this.lblUstBilgi.Margin = new System.Windows.Forms.Padding(0);
             this.lblUstBilgi.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             this.lblUstBilgi.Text = "Ders bilgisi alınıyor...";
@@ -1755,7 +1749,7 @@ namespace DordaVel.Ui
             // btnKapat
             // 
             this.btnKapat.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.btnKapat.BackColor = System.Drawing.Color.FromArgb(29, 78, 216);
+            this.btnKapat.BackColor = MaviKoyu;
             this.btnKapat.Font = new System.Drawing.Font("Segoe UI", 10f * Olcek, System.Drawing.FontStyle.Bold);
             this.btnKapat.ForeColor = System.Drawing.Color.White;
             this.btnKapat.Margin = new System.Windows.Forms.Padding(Px(8), 0, 0, 0);
@@ -1767,13 +1761,13 @@ namespace DordaVel.Ui
             // pnlPinAdimi
             // 
             this.pnlPinAdimi.AutoScroll = true;
-            this.pnlPinAdimi.BackColor = System.Drawing.Color.FromArgb(248, 250, 252);
+            this.pnlPinAdimi.BackColor = Zemin;
             this.pnlPinAdimi.Controls.Add(this.tblPinDikey);
             this.pnlPinAdimi.Dock = System.Windows.Forms.DockStyle.Fill;
             // 
             // tblPinDikey
             // 
-            this.tblPinDikey.BackColor = System.Drawing.Color.FromArgb(248, 250, 252);
+            this.tblPinDikey.BackColor = Zemin;
             this.tblPinDikey.ColumnCount = 1;
             this.tblPinDikey.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tblPinDikey.Controls.Add(this.tblPinIcerik, 0, 1);
@@ -1788,7 +1782,7 @@ namespace DordaVel.Ui
             this.tblPinIcerik.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.tblPinIcerik.AutoSize = true;
             this.tblPinIcerik.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.tblPinIcerik.BackColor = System.Drawing.Color.FromArgb(248, 250, 252);
+            this.tblPinIcerik.BackColor = Zemin;
             this.tblPinIcerik.ColumnCount = 1;
             this.tblPinIcerik.RowCount = 7;
             this.tblPinIcerik.Controls.Add(this.pnlDersKarti, 0, 0);
@@ -1838,7 +1832,7 @@ namespace DordaVel.Ui
             this.lblDersBilgisi.AutoSize = true;
             this.lblDersBilgisi.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblDersBilgisi.Font = Yazi(12f, System.Drawing.FontStyle.Bold);
-            this.lblDersBilgisi.ForeColor = Color.FromArgb(0x0F, 0x17, 0x2A);
+            this.lblDersBilgisi.ForeColor = KoyuYazi;
             this.lblDersBilgisi.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.lblDersBilgisi.Text = "—";
             // 
@@ -1856,9 +1850,9 @@ namespace DordaVel.Ui
             // 
             this.btnOgretmenDegistir.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.btnOgretmenDegistir.BackColor = Color.White;
-            this.btnOgretmenDegistir.ForeColor = Color.FromArgb(0x33, 0x41, 0x55);
+            this.btnOgretmenDegistir.ForeColor = GriButonYazi;
             this.btnOgretmenDegistir.Font = Yazi(9f);
-            this.btnOgretmenDegistir.KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0);
+            this.btnOgretmenDegistir.KenarRengi = Cizgi;
             this.btnOgretmenDegistir.Margin = new System.Windows.Forms.Padding(0);
             this.btnOgretmenDegistir.Size = new System.Drawing.Size(Px(180), Px(32));
             this.btnOgretmenDegistir.Text = "Ders / öğretmen değiştir";
@@ -1870,7 +1864,7 @@ namespace DordaVel.Ui
             this.lblPinBaslik.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.lblPinBaslik.AutoSize = true;
             this.lblPinBaslik.Font = Yazi(10.5f, System.Drawing.FontStyle.Bold);
-            this.lblPinBaslik.ForeColor = Color.FromArgb(0x64, 0x74, 0x8B);
+            this.lblPinBaslik.ForeColor = GriYazi;
             this.lblPinBaslik.Margin = new System.Windows.Forms.Padding(0, 0, 0, Px(14));
             this.lblPinBaslik.Text = "PIN'inizi girin";
             // 
@@ -1950,7 +1944,7 @@ namespace DordaVel.Ui
             // 
             this.lblSecimBaslik.Dock = System.Windows.Forms.DockStyle.Top;
             this.lblSecimBaslik.Font = Yazi(12f, System.Drawing.FontStyle.Bold);
-            this.lblSecimBaslik.ForeColor = Color.FromArgb(0x0F, 0x17, 0x2A);
+            this.lblSecimBaslik.ForeColor = KoyuYazi;
             this.lblSecimBaslik.Height = Px(34);
             this.lblSecimBaslik.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.lblSecimBaslik.Text = "Dersi veren öğretmeni seçin";
@@ -1959,7 +1953,7 @@ namespace DordaVel.Ui
             // 
             this.lblSecimAciklama.Dock = System.Windows.Forms.DockStyle.Top;
             this.lblSecimAciklama.Font = Yazi(9f);
-            this.lblSecimAciklama.ForeColor = Color.FromArgb(0x64, 0x74, 0x8B);
+            this.lblSecimAciklama.ForeColor = GriYazi;
             this.lblSecimAciklama.Height = Px(34);
             this.lblSecimAciklama.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
@@ -1967,10 +1961,10 @@ namespace DordaVel.Ui
             // 
             this.btnSecimVazgec.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.btnSecimVazgec.BackColor = Color.White;
-            this.btnSecimVazgec.ForeColor = Color.FromArgb(0x33, 0x41, 0x55);
+            this.btnSecimVazgec.ForeColor = GriButonYazi;
             this.btnSecimVazgec.Font = Yazi(10f);
             this.btnSecimVazgec.Height = Px(44);
-            this.btnSecimVazgec.KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0);
+            this.btnSecimVazgec.KenarRengi = Cizgi;
             this.btnSecimVazgec.Text = "Vazgeç";
             this.btnSecimVazgec.Yaricap = Px(10);
             this.btnSecimVazgec.Click += new System.EventHandler(this.btnSecimVazgec_Click);
@@ -2028,7 +2022,7 @@ namespace DordaVel.Ui
             // 
             this.lblListeDers.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblListeDers.Font = Yazi(11f, System.Drawing.FontStyle.Bold);
-            this.lblListeDers.ForeColor = Color.FromArgb(0x0F, 0x17, 0x2A);
+            this.lblListeDers.ForeColor = KoyuYazi;
             this.lblListeDers.Margin = new System.Windows.Forms.Padding(0);
             this.lblListeDers.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             // 
@@ -2036,7 +2030,7 @@ namespace DordaVel.Ui
             // 
             this.lblListeOgretmen.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblListeOgretmen.Font = Yazi(9f);
-            this.lblListeOgretmen.ForeColor = Color.FromArgb(0x64, 0x74, 0x8B);
+            this.lblListeOgretmen.ForeColor = GriYazi;
             this.lblListeOgretmen.Margin = new System.Windows.Forms.Padding(0);
             this.lblListeOgretmen.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             // 
@@ -2055,9 +2049,9 @@ namespace DordaVel.Ui
             // btnTumuVar
             // 
             this.btnTumuVar.BackColor = System.Drawing.Color.White;
-            this.btnTumuVar.ForeColor = Color.FromArgb(0x33, 0x41, 0x55);
+            this.btnTumuVar.ForeColor = GriButonYazi;
             this.btnTumuVar.Font = Yazi(9.5f);
-            this.btnTumuVar.KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0);
+            this.btnTumuVar.KenarRengi = Cizgi;
             this.btnTumuVar.Margin = new System.Windows.Forms.Padding(0, 0, Px(6), 0);
             this.btnTumuVar.Size = new System.Drawing.Size(Px(106), Px(40));
             this.btnTumuVar.Text = "Tümü Var";
@@ -2067,9 +2061,9 @@ namespace DordaVel.Ui
             // btnYenile
             //
             this.btnYenile.BackColor = System.Drawing.Color.White;
-            this.btnYenile.ForeColor = Color.FromArgb(0x33, 0x41, 0x55);
+            this.btnYenile.ForeColor = GriButonYazi;
             this.btnYenile.Font = Yazi(9.5f);
-            this.btnYenile.KenarRengi = Color.FromArgb(0xE2, 0xE8, 0xF0);
+            this.btnYenile.KenarRengi = Cizgi;
             this.btnYenile.Margin = new System.Windows.Forms.Padding(0);
             this.btnYenile.Size = new System.Drawing.Size(Px(88), Px(40));
             this.btnYenile.Text = "Yenile";
@@ -2100,7 +2094,7 @@ namespace DordaVel.Ui
             //
             this.lblListeDurum.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblListeDurum.Font = Yazi(10.5f);
-            this.lblListeDurum.ForeColor = Color.FromArgb(0x64, 0x74, 0x8B);
+            this.lblListeDurum.ForeColor = GriYazi;
             this.lblListeDurum.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             //
             // pnlAlt
@@ -2140,7 +2134,7 @@ namespace DordaVel.Ui
             //
             this.lblOzet.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblOzet.Font = Yazi(10.5f, System.Drawing.FontStyle.Bold);
-            this.lblOzet.ForeColor = Color.FromArgb(0x0F, 0x17, 0x2A);
+            this.lblOzet.ForeColor = KoyuYazi;
             this.lblOzet.Margin = new System.Windows.Forms.Padding(0);
             this.lblOzet.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             //
@@ -2148,7 +2142,7 @@ namespace DordaVel.Ui
             //
             this.lblKayitDurumu.Dock = System.Windows.Forms.DockStyle.Fill;
             this.lblKayitDurumu.Font = Yazi(9f);
-            this.lblKayitDurumu.ForeColor = Color.FromArgb(0x64, 0x74, 0x8B);
+            this.lblKayitDurumu.ForeColor = GriYazi;
             this.lblKayitDurumu.Margin = new System.Windows.Forms.Padding(0);
             this.lblKayitDurumu.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             //
