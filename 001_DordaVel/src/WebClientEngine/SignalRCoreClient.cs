@@ -97,7 +97,7 @@ namespace DordaVel.WebClientEngine
 
         private async Task ConnectionRegister()
         {
-            var Reguest = new SignalRRequest
+            var Request = new SignalRRequest
             {
                 RequestId = Guid.NewGuid(),
                 Request = RequestType.SignalRConnectionRegister,
@@ -106,14 +106,14 @@ namespace DordaVel.WebClientEngine
                 Parameters = UiControl.GetLockStatus()
             };
 
-            await SendRequestAsync(Reguest);
+            await SendRequestAsync(Request);
         }
 
         public async Task UpdateLockStatus(bool LockStatus)
         {
             if (Connected)
             {
-                var Reguest = new SignalRRequest
+                var Request = new SignalRRequest
                 {
                     RequestId = Guid.NewGuid(),
                     Request = RequestType.LockStatusUpdate,
@@ -122,13 +122,13 @@ namespace DordaVel.WebClientEngine
                     Parameters = LockStatus
                 };
 
-                await SendRequestAsync(Reguest);
+                await SendRequestAsync(Request);
             }
         }
 
         public async Task SendTerminatingSignal()
         {
-            var Reguest = new SignalRRequest
+            var Request = new SignalRRequest
             {
                 RequestId = Guid.NewGuid(),
                 Request = RequestType.ClientTerminating,
@@ -137,7 +137,7 @@ namespace DordaVel.WebClientEngine
                 Parameters = null
             };
 
-            await SendRequestAsync(Reguest);
+            await SendRequestAsync(Request);
         }
 
         private void RegisterEvents()
