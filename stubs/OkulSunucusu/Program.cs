@@ -50,7 +50,7 @@ app.MapGet("/api/boards/{id}", (string id) => Results.Ok(veri.Tahta));
 
 app.MapGet("/api/board-schedule/{id}", (HttpRequest istek, string id) =>
 {
-    if (!ImzaGecerli(istek)) return Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+    if (ImzaHatasi(istek) is { } imzaHatasi) return imzaHatasi;
     var dersler = new List<object>();
     for (int gun = 1; gun <= 7; gun++)
         for (int sira = 1; sira <= veri.Zil.DersSayisi; sira++)
@@ -66,7 +66,7 @@ app.MapGet("/api/board-schedule/{id}", (HttpRequest istek, string id) =>
 
 app.MapPost("/api/yoklama/ders-baglami", (HttpRequest istek, DersBaglamiIstegi govde) =>
 {
-    if (!ImzaGecerli(istek)) return Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+    if (ImzaHatasi(istek) is { } imzaHatasi) return imzaHatasi;
     if (govde.MebKodu != veri.Okul.MebKodu) return Results.Ok(OkulYaniti(false, new { }));
     var secenekler = veri.Siniflar.Where(s => s.Dersler.Count > 0).Select(s => SaattekiDers(s, govde.Gun, govde.DersSirasi)).ToList();
     var onerilen = secenekler.FirstOrDefault(d => string.Equals(d.SinifKodu, govde.Sube, StringComparison.OrdinalIgnoreCase));
@@ -75,14 +75,14 @@ app.MapPost("/api/yoklama/ders-baglami", (HttpRequest istek, DersBaglamiIstegi g
 
 app.MapPost("/api/yoklama/ogretmenler", (HttpRequest istek, DersBaglamiIstegi govde) =>
 {
-    if (!ImzaGecerli(istek)) return Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+    if (ImzaHatasi(istek) is { } imzaHatasi) return imzaHatasi;
     bool bulundu = govde.MebKodu == veri.Okul.MebKodu;
     return Results.Ok(OkulYaniti(bulundu, new { Ogretmenler = bulundu ? veri.Ogretmenler.Select(o => new { o.KisiID, o.AdSoyad, o.Brans }) : null }));
 });
 
 app.MapPost("/api/yoklama/pin", (HttpRequest istek, PinIstegi govde) =>
 {
-    if (!ImzaGecerli(istek)) return Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+    if (ImzaHatasi(istek) is { } imzaHatasi) return imzaHatasi;
     var ogretmen = veri.Ogretmenler.FirstOrDefault(o => o.KisiID == govde.KisiID);
     if (govde.MebKodu != veri.Okul.MebKodu || ogretmen == null || ogretmen.Pin != govde.Pin)
         return Results.Json(new { mesaj = "PIN hatalı. Yeniden deneyin." }, statusCode: 401);
@@ -143,9 +143,12 @@ bool ImzaGecerli(HttpRequest istek)
     return token != null && oturumlar.TryGetValue(token, out var oturum) && oturum.Son > DateTime.UtcNow ? oturum : null;
 }
 
+IResult ImzaHatasi(HttpRequest istek) =>
+    ImzaGecerli(istek) ? null : Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+
 IResult OturumHatasi(HttpRequest istek)
 {
-    if (!ImzaGecerli(istek)) return Results.Json(new { mesaj = "İmza geçersiz." }, statusCode: 401);
+    if (ImzaHatasi(istek) is { } imzaHatasi) return imzaHatasi;
     return Oturum(istek) == null ? Results.Json(new { mesaj = "Oturum geçersiz veya süresi dolmuş. PIN'i yeniden girin." }, statusCode: 401) : null;
 }
 
